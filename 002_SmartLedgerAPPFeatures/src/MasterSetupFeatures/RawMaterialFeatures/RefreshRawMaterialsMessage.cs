@@ -1,0 +1,6 @@
+namespace SmartLedgerAPP.Features.MasterSetupFeatures.RawMaterialFeatures;
+
+/// <summary>
+/// ریفرش کردن تب (لیست) مواد اولیه
+/// </summary>
+public record RefreshRawMaterialsMessage();

@@ -1,0 +1,16 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace SmartLedgerAPP.Features.Shell;
+
+public partial class LoggedInShellView : UserControl
+{
+    /// <summary>
+    /// Code-behind only loads the XAML; bindings expect a DataContext exposing Items, SelectedItem,
+    /// SignOutCommand, Header, Child.
+    /// </summary>
+    public LoggedInShellView()
+    {
+        InitializeComponent();
+    }
+}
