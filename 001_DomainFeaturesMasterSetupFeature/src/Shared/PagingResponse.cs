@@ -1,0 +1,7 @@
+namespace Shared;
+
+public class PagingResponse<T>
+{
+    public List<T> DataList { get; set; } = new();
+    public int TotalCount { get; set; }
+}
