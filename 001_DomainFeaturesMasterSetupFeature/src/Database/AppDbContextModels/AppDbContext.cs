@@ -16,6 +16,15 @@ public partial class AppDbContext : DbContext
     public DbSet<PurifiedWaterProduct> PurifiedWaterProducts => Set<PurifiedWaterProduct>();
     public DbSet<RawMaterial> RawMaterials => Set<RawMaterial>();
     public DbSet<ProductUnit> ProductUnits => Set<ProductUnit>();
+
+    /// <summary>
+    /// SQLite has no decimal type: amounts are stored as REAL so that sums and comparisons run in
+    /// the database.
+    /// </summary>
+    protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+    {
+        configurationBuilder.Properties<decimal>().HaveConversion<double>();
+    }
 }
 
 /// <summary>
