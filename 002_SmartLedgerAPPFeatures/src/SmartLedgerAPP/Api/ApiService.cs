@@ -30,4 +30,20 @@ public class ApiService
 
     // Serial
     public Task<Result<string>> GetNextSerialCode(string prefix) => PostAsync<string>(ApiEndpoints.SerialGetNextCode, prefix);
+
+    // Auth
+
+    // Category, Position, ExchangeRate, ProductUnit, PurifiedWaterProduct
+
+    // TownshipList, PricingTerm, RawMaterial
+
+    // Staff, StaffLookup, StaffJobHistory
+
+    // StaffSalaryAdvance
+
+    // AttendanceBonusSetting, StaffAttendance
+
+    // StaffBenefitDeduction
+
+    // SalaryPayout
 }
