@@ -2,6 +2,11 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Domain.Features.MasterSetupFeatures.CategoryFeatures;
+using Domain.Features.MasterSetupFeatures.ExchangeRateFeatures;
+using Domain.Features.MasterSetupFeatures.PositionFeatures;
+using Domain.Features.MasterSetupFeatures.ProductUnitFeatures;
+using Domain.Features.MasterSetupFeatures.PurifiedWaterProductFeatures;
 using Shared;
 using SmartLedgerAPP.Api;
 
@@ -34,6 +39,38 @@ public class ApiService
     // Auth
 
     // Category, Position, ExchangeRate, ProductUnit, PurifiedWaterProduct
+    public Task<Result<CategoryResponseModel>> CategoryCreate(CategoryRequestModel request) => PostAsync<CategoryResponseModel>(ApiEndpoints.CreateCategory, request);
+    public Task<Result<CategoryResponseModel>> CategoryUpdate(CategoryRequestModel request) => PostAsync<CategoryResponseModel>(ApiEndpoints.UpdateCategory, request);
+    public Task<Result<CategoryResponseModel>> CategoryDelete(int id) => PostAsync<CategoryResponseModel>(ApiEndpoints.DeleteCategory, id);
+    public Task<Result<CategoryResponseModel>> GetCategoryById(int id) => PostAsync<CategoryResponseModel>(ApiEndpoints.GetCategoryById, id);
+    public Task<Result<PagingResponse<CategoryResponseModel>>> CategoryListPaginated(CategoryListRequestModel request) => PostAsync<PagingResponse<CategoryResponseModel>>(ApiEndpoints.GetCategoriesPaginated, request);
+
+    public Task<Result<PositionResponseModel>> PositionCreate(PositionRequestModel request) => PostAsync<PositionResponseModel>(ApiEndpoints.CreatePosition, request);
+    public Task<Result<PositionResponseModel>> PositionUpdate(PositionRequestModel request) => PostAsync<PositionResponseModel>(ApiEndpoints.UpdatePosition, request);
+    public Task<Result<PositionResponseModel>> PositionDelete(int id) => PostAsync<PositionResponseModel>(ApiEndpoints.DeletePosition, id);
+    public Task<Result<PositionResponseModel>> GetPositionById(int id) => PostAsync<PositionResponseModel>(ApiEndpoints.GetPositionById, id);
+    public Task<Result<PagingResponse<PositionResponseModel>>> PositionListPaginated(PositionListRequestModel request) => PostAsync<PagingResponse<PositionResponseModel>>(ApiEndpoints.GetPositionsPaginated, request);
+    public Task<Result<List<PositionResponseModel>>> PositionList() => PostAsync<List<PositionResponseModel>>(ApiEndpoints.GetAllPositions);
+
+    public Task<Result<ExchangeRateResponseModel>> ExchangeRateCreate(ExchangeRateRequestModel request) => PostAsync<ExchangeRateResponseModel>(ApiEndpoints.CreateExchangeRate, request);
+    public Task<Result<ExchangeRateResponseModel>> ExchangeRateUpdate(ExchangeRateRequestModel request) => PostAsync<ExchangeRateResponseModel>(ApiEndpoints.UpdateExchangeRate, request);
+    public Task<Result<ExchangeRateResponseModel>> ExchangeRateDelete(int id) => PostAsync<ExchangeRateResponseModel>(ApiEndpoints.DeleteExchangeRate, id);
+    public Task<Result<ExchangeRateResponseModel>> GetExchangeRateById(int id) => PostAsync<ExchangeRateResponseModel>(ApiEndpoints.GetExchangeRateById, id);
+    public Task<Result<PagingResponse<ExchangeRateResponseModel>>> ExchangeRateListPaginated(ExchangeRateListRequestModel request) => PostAsync<PagingResponse<ExchangeRateResponseModel>>(ApiEndpoints.GetExchangeRatesPaginated, request);
+
+    public Task<Result<ProductUnitResponseModel>> ProductUnitCreate(ProductUnitRequestModel request) => PostAsync<ProductUnitResponseModel>(ApiEndpoints.CreateProductUnit, request);
+    public Task<Result<ProductUnitResponseModel>> ProductUnitUpdate(ProductUnitRequestModel request) => PostAsync<ProductUnitResponseModel>(ApiEndpoints.UpdateProductUnit, request);
+    public Task<Result<ProductUnitResponseModel>> ProductUnitDelete(int id) => PostAsync<ProductUnitResponseModel>(ApiEndpoints.DeleteProductUnit, id);
+    public Task<Result<ProductUnitResponseModel>> GetProductUnitById(int id) => PostAsync<ProductUnitResponseModel>(ApiEndpoints.GetProductUnitById, id);
+    public Task<Result<PagingResponse<ProductUnitResponseModel>>> ProductUnitListPaginated(ProductUnitListRequestModel request) => PostAsync<PagingResponse<ProductUnitResponseModel>>(ApiEndpoints.GetProductUnitsPaginated, request);
+    public Task<Result<List<UnitLookupResponseModel>>> GetProductUnitLookup() => PostAsync<List<UnitLookupResponseModel>>(ApiEndpoints.GetProductUnitLookup);
+
+    public Task<Result<PurifiedWaterProductResponseModel>> PurifiedWaterProductCreate(PurifiedWaterProductRequestModel request) => PostAsync<PurifiedWaterProductResponseModel>(ApiEndpoints.CreatePurifiedWaterProduct, request);
+    public Task<Result<PurifiedWaterProductResponseModel>> PurifiedWaterProductUpdate(PurifiedWaterProductRequestModel request) => PostAsync<PurifiedWaterProductResponseModel>(ApiEndpoints.UpdatePurifiedWaterProduct, request);
+    public Task<Result<PurifiedWaterProductResponseModel>> PurifiedWaterProductDelete(int id) => PostAsync<PurifiedWaterProductResponseModel>(ApiEndpoints.DeletePurifiedWaterProduct, id);
+    public Task<Result<PurifiedWaterProductResponseModel>> GetPurifiedWaterProductById(int id) => PostAsync<PurifiedWaterProductResponseModel>(ApiEndpoints.GetPurifiedWaterProductById, id);
+    public Task<Result<PagingResponse<PurifiedWaterProductResponseModel>>> PurifiedWaterProductListPaginated(PurifiedWaterProductListRequestModel request) => PostAsync<PagingResponse<PurifiedWaterProductResponseModel>>(ApiEndpoints.GetPurifiedWaterProductsPaginated, request);
+    public Task<Result<List<ProductLookupResponseModel>>> GetPurifiedWaterProductLookup() => PostAsync<List<ProductLookupResponseModel>>(ApiEndpoints.GetPurifiedWaterProductLookup);
 
     // TownshipList, PricingTerm, RawMaterial
 
