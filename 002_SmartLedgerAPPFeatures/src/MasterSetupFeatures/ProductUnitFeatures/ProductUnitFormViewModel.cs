@@ -30,9 +30,6 @@ public partial class ProductUnitFormViewModel : ViewModelBase
     public ProductUnitFormViewModel()
     {
         _apiService = App.Current.Services.GetRequiredService<ApiService>();
-        // Not awaited: the constructor returns before the code arrives, and UnitCode fills in
-        // later through the property notifications raised in GetNextUnitCode.
-        GetNextUnitCode();
     }
 
     public Action? CloseAction { get; set; }

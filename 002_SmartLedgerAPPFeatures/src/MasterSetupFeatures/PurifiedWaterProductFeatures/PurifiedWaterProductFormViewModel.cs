@@ -41,10 +41,6 @@ public partial class PurifiedWaterProductFormViewModel : ViewModelBase
         
         // ယူနစ်စာရင်းကို အရင်ဆုံး ဆွဲယူပြီး ပုံစံလိုက်အောင် တွဲပေးရပါမယ်
         _ = LoadUnitListAsync();
-        
-        // Fire-and-forget like the unit load, so the two requests run concurrently and the
-        // constructor returns before either finishes; failures surface only through ErrorMessage.
-        _ = GetNextProductCode();
     }
 
     public Action? CloseAction { get; set; }
@@ -257,8 +253,6 @@ public partial class PurifiedWaterProductFormViewModel : ViewModelBase
 
             if (result is { IsSuccess: true, Data: not null })
             {
-                // A next code arriving after LoadProductDataAsync would overwrite the loaded
-                // product's code, since both calls run unawaited from the constructor.
                 Product.ProductCode = result.Data;
                 // Product.ProductCode is set directly, so both the ProductCode wrapper and Product
                 // are announced by hand for bindings to refresh.
