@@ -6,8 +6,8 @@ namespace SmartLedgerAPP.Features.Shell;
 public partial class LoggedInShellView : UserControl
 {
     /// <summary>
-    /// Code-behind only loads the XAML; bindings expect a DataContext exposing Items, SelectedItem,
-    /// SignOutCommand, Header, Child.
+    /// Code-behind only loads the XAML; bindings expect a LoggedInShellViewModel (SidebarItems,
+    /// SelectedSidebarItem, LogoutCommand, Header, CurrentSubPage).
     /// </summary>
     public LoggedInShellView()
     {

@@ -15,7 +15,6 @@ namespace SmartLedgerAPP.Features.MasterSetupFeatures.CategoryFeatures;
 
 public partial class CategoryFormViewModel : ViewModelBase
 {
-    private readonly InjectService _injectService;
     private readonly ApiService _apiService;
 
     /// <summary>
@@ -39,7 +38,6 @@ public partial class CategoryFormViewModel : ViewModelBase
     public CategoryFormViewModel()
     {
         _apiService = App.Current.Services.GetRequiredService<ApiService>();
-        _injectService = App.Current.Services.GetRequiredService<InjectService>();
     }
 
     [RelayCommand]

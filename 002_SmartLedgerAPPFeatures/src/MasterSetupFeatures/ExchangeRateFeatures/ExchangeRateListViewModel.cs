@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using Domain.Features.MasterSetupFeatures.ExchangeRateFeatures;
 using Microsoft.Extensions.DependencyInjection;
 using Shared;
-using Shared.ApiRequestModel;
 using Shared.Models;
 using SmartLedgerAPP.Features.Reusable.DataList;
 using SmartLedgerAPP.ViewModels;

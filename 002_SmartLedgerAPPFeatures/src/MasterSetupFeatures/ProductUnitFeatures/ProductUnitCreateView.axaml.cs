@@ -1,6 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
-using System.Diagnostics.CodeAnalysis;
 using Avalonia;
 using Avalonia.Collections;
 using Avalonia.Controls;
@@ -16,7 +14,7 @@ using Avalonia.Styling;
 
 namespace SmartLedgerAPP.Features.MasterSetupFeatures.ProductUnitFeatures;
 
-public class ProductUnitCreateView : Window
+public partial class ProductUnitCreateView : Window
 {
     public ProductUnitCreateView()
     {
@@ -30,16 +28,6 @@ public class ProductUnitCreateView : Window
         {
             vm.CloseAction ??= () => Close();
             vm.GetNextUnitCode();
-        }
-    }
-
-    [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.1.0.0")]
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
         }
     }
 }

@@ -6,9 +6,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using Domain.Features.MasterSetupFeatures.ProductUnitFeatures;
 using Microsoft.Extensions.DependencyInjection;
 using Shared;
-using SmartLedgerAPP.Features.MasterSetupFeatures.ProductCategoryFeatures;
 using SmartLedgerAPP.Features.Reusable.DataList;
-using SmartLedgerAPP.Features.SystemSettingFeatures.UserFeatures;
 using SmartLedgerAPP.ViewModels;
 
 namespace SmartLedgerAPP.Features.MasterSetupFeatures.ProductUnitFeatures

@@ -1,6 +1,7 @@
 using Admin.App.Apis;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using Domain.Features.MasterSetupFeatures.ProductUnitFeatures;
 using Domain.Features.MasterSetupFeatures.RawMaterialFeatures;
 using Mapster;

@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using SmartLedgerAPP.Helpers;
 
 namespace SmartLedgerAPP.Features.StaffPayrollFeatures.AttendanceFeatures;
 
@@ -10,5 +11,13 @@ public partial class AttendanceListView : UserControl
     public AttendanceListView()
     {
         InitializeComponent();
+
+        // These keys must match the names the view's XAML uses to find each converter. Each
+        // converter is added after InitializeComponent, so each view instance gets its own set.
+        Resources["AttendanceStatusToIconConverter"] = new AttendanceStatusToIconConverter();
+        Resources["AttendanceStatusToColorConverter"] = new AttendanceStatusToColorConverter();
+        Resources["BoolToBonusBrushConverter"] = new BoolToBonusBrushConverter();
+        Resources["BoolToBonusIconConverter"] = new BoolToBonusIconConverter();
+        Resources["BoolToDimOpacityConverter"] = new BoolToDimOpacityConverter();
     }
 }

@@ -5,4 +5,8 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.BenefitDeductionFeatures;
 
 public partial class BenefitDeductionWorkspaceView : Window
 {
+    public BenefitDeductionWorkspaceView()
+    {
+        InitializeComponent();
+    }
 }

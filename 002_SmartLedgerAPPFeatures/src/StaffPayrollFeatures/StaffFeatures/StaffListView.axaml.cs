@@ -1,9 +1,8 @@
 using Avalonia.Controls;
-using Avalonia.Markup.Xaml;
 
 namespace SmartLedgerAPP.Features.StaffPayrollFeatures.StaffFeatures;
 
-public class StaffListView : UserControl
+public partial class StaffListView : UserControl
 {
     public StaffListView()
     {
@@ -17,13 +16,5 @@ public class StaffListView : UserControl
             if (DataContext is StaffListViewModel vm)
                 await vm.LoadDataAsync();
         };
-    }
-
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
     }
 }

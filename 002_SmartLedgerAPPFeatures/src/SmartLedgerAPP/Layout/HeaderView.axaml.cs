@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace SmartLedgerAPP.Layout;
+
+public partial class HeaderView : UserControl
+{
+    public HeaderView()
+    {
+        InitializeComponent();
+    }
+}
