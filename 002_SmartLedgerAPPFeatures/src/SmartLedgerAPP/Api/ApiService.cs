@@ -40,6 +40,12 @@ public class ApiService
     // Staff, StaffLookup, StaffJobHistory
 
     // StaffSalaryAdvance
+    public Task<Result<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>> StaffSalaryAdvanceCreate(Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceRequestModel request) => PostAsync<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>(ApiEndpoints.CreateStaffSalaryAdvance, request);
+    public Task<Result<List<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>>> StaffSalaryAdvanceList() => PostAsync<List<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>>(ApiEndpoints.GetAllStaffSalaryAdvances);
+    public Task<Result<PagingResponse<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>>> StaffSalaryAdvanceListPaginated(Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceListRequestModel request) => PostAsync<PagingResponse<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>>(ApiEndpoints.GetStaffSalaryAdvancesPaginated, request);
+    public Task<Result<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>> GetStaffSalaryAdvanceById(int id) => PostAsync<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>(ApiEndpoints.GetStaffSalaryAdvanceById, id);
+    public Task<Result<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>> StaffSalaryAdvanceUpdate(Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceRequestModel request) => PostAsync<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>(ApiEndpoints.UpdateStaffSalaryAdvance, request);
+    public Task<Result<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>> StaffSalaryAdvanceDelete(int id) => PostAsync<Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures.StaffSalaryAdvanceResponseModel>(ApiEndpoints.DeleteStaffSalaryAdvance, id);
 
     // AttendanceBonusSetting, StaffAttendance
 
