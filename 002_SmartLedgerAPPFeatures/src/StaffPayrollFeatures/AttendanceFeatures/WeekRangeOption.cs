@@ -2,7 +2,6 @@ using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Domain.Features.StaffPayrollFeatures.StaffAttendanceFeatures;
-using SmartLedgerAPP.Features.SharedFeatures.StaffFeatures;
 using SmartLedgerAPP.ViewModels;
 using System;
 
