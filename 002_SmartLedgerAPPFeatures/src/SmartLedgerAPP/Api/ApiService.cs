@@ -44,6 +44,11 @@ public class ApiService
     // AttendanceBonusSetting, StaffAttendance
 
     // StaffBenefitDeduction
+    public Task<Result<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionLineResponseModel>> StaffBenefitDeductionCreate(Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionRequestModel request) => PostAsync<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionLineResponseModel>(ApiEndpoints.CreateStaffBenefitDeduction, request);
+    public Task<Result<List<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionLineResponseModel>>> StaffBenefitDeductionGetLines(Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionLineListRequestModel request) => PostAsync<List<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionLineResponseModel>>(ApiEndpoints.GetStaffBenefitDeductionLines, request);
+    public Task<Result<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionTotalsResponseModel>> StaffBenefitDeductionGetTotals(int staffId) => PostAsync<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionTotalsResponseModel>(ApiEndpoints.GetStaffBenefitDeductionTotals, staffId);
+    public Task<Result<List<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionStaffSummaryResponseModel>>> StaffBenefitDeductionGetStaffSummaries(Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionStaffSummaryListRequestModel request) => PostAsync<List<Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionStaffSummaryResponseModel>>(ApiEndpoints.GetStaffBenefitDeductionStaffSummaries, request);
+    public Task<Result<int>> StaffBenefitDeductionSettleStaff(Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures.StaffBenefitDeductionSettleRequestModel request) => PostAsync<int>(ApiEndpoints.SettleStaffBenefitDeduction, request);
 
     // SalaryPayout
 }
