@@ -6,6 +6,7 @@ using SmartLedgerAPP.Features.StaffPayrollFeatures.BenefitDeductionFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.SalaryManagementFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.SalaryPayoutFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.StaffFeatures;
+using SmartLedgerAPP.Features.StaffPayrollFeatures.StaffJobHistoryFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures;
 using SmartLedgerAPP.ViewModels;
 
@@ -21,6 +22,7 @@ public partial class StaffPayrollViewModel : ViewModelBase
         SubTabs = new ObservableCollection<SubTabItem>
         {
             new SubTabItem("ဝန်ထမ်းစာရင်း", () => new StaffListViewModel(),"IconStaff"),
+            new SubTabItem("ဝန်ထမ်းမှတ်တမ်း", () => new StaffJobHistoryListViewModel(),"IconStaff"),
             new SubTabItem("လစာ စီမံခြင်း", () => new SalaryManagementListViewModel(),"IconSalary"),
             new SubTabItem("ကြိုတင်ထုတ်ငွေ", () => new StaffSalaryAdvanceListViewModel(),"IconAdvancePayment"),
             new SubTabItem("အကျိုးခံစားခွင့်နှင့် ဖြတ်တောက်ခြင်း", () => new BenefitDeductionListViewModel(),"IconBenefitDeduction"),

@@ -148,9 +148,10 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.SalaryManagementFeatures
                 return;
             }
 
-            // Only StaffId goes into the request. Name, position, NRC and birth date are just for
-            // display on the form.
+            // StaffId and the current position go into the request. Name, NRC and birth date are
+            // just for display on the form.
             Request.StaffId = value.Id;
+            Request.Position = value.Position;
             StaffName = value.Name;
             Position = value.Position;
             Nrc = value.Nrc;

@@ -1,7 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using Admin.App.Apis;
+using Avalonia.Controls.ApplicationLifetimes;
 using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using Domain.Features.StaffPayrollFeatures.StaffFeatures;
 using Domain.Features.StaffPayrollFeatures.StaffJobHistoryFeatures;
 using Microsoft.Extensions.DependencyInjection;
@@ -59,6 +61,27 @@ public partial class EmployeeDetailHistoryViewModel : ViewModelBase
         EmployeeId = employeeId;
         Request.StaffId = employeeId;
         await DataGrid.ReloadServerDataAsync();
+    }
+
+    /// <summary>
+    /// Adds a record for this employee, starting from the current position; the list reloads after a
+    /// save, so the new record shows at the top.
+    /// </summary>
+    [RelayCommand]
+    private async Task OpenAddDialogAsync()
+    {
+        var dialog = new AddEmployeeRecordDialog
+        {
+            DataContext = new AddEmployeeRecordViewModel(EmployeeId, StaffCode, StaffName, CurrentPosition)
+        };
+
+        // This window is itself a dialog, so it owns the new one.
+        if (Avalonia.Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime lifetime &&
+            lifetime.Windows.FirstOrDefault(w => w.DataContext == this) is { } owner &&
+            await dialog.ShowDialog<bool>(owner))
+        {
+            await DataGrid.ReloadServerDataAsync();
+        }
     }
 
     private async Task<PagedResult<StaffJobHistoryResponseModel>> ServerReloadAsync(PageSettingModel pageSetting)

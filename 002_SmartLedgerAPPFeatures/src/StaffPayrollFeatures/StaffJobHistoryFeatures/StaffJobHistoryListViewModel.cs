@@ -6,14 +6,12 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Shared;
 using SmartLedgerAPP.Features.Reusable.DataList;
-using SmartLedgerAPP.Services.Alert;
 using SmartLedgerAPP.ViewModels;
 using System;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Threading;
-using SmartLedgerAPP.Shared;
 using Microsoft.Extensions.Logging;
 
 namespace SmartLedgerAPP.Features.StaffPayrollFeatures.StaffJobHistoryFeatures;
