@@ -46,4 +46,8 @@ public class ApiService
     // StaffBenefitDeduction
 
     // SalaryPayout
+    public Task<Result<PagingResponse<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutListResponseModel>>> GetSalaryPayoutListPaginated(Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutListRequestModel request) => PostAsync<PagingResponse<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutListResponseModel>>(ApiEndpoints.GetSalaryPayoutListPaginated, request);
+    public Task<Result<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutResponseModel>> GetSalaryPayoutDetail(Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutRequestModel request) => PostAsync<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutResponseModel>(ApiEndpoints.GetSalaryPayoutDetail, request);
+    public Task<Result<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutResponseModel>> CalculateSalaryPayout(Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutRequestModel request) => PostAsync<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutResponseModel>(ApiEndpoints.CalculateSalaryPayout, request);
+    public Task<Result<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutResponseModel>> PayOutSalaryPayout(Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutRequestModel request) => PostAsync<Domain.Features.StaffPayrollFeatures.SalaryPayoutFeatures.SalaryPayoutResponseModel>(ApiEndpoints.PayOutSalaryPayout, request);
 }
