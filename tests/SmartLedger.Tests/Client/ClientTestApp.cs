@@ -1,0 +1,28 @@
+using Avalonia;
+using Avalonia.Headless;
+
+[assembly: AvaloniaTestApplication(typeof(SmartLedger.Tests.Client.ClientTestApp))]
+
+namespace SmartLedger.Tests.Client;
+
+/// <summary>
+/// The real client App, headless and drawn with Skia, against the real web service on a loopback
+/// port (SMARTLEDGER_API_URL, read when the App initialises). One web service serves every
+/// [AvaloniaFact] of the run. Client tests that share TokenStore or the navigation go in the
+/// "Client" collection so that they do not run at the same time.
+/// </summary>
+public static class ClientTestApp
+{
+    public static WebServiceFactory WebService { get; } = new();
+
+    public static AppBuilder BuildAvaloniaApp()
+    {
+        WebService.UseKestrel(0);
+        WebService.StartServer();
+        Environment.SetEnvironmentVariable("SMARTLEDGER_API_URL", WebService.ClientOptions.BaseAddress.ToString());
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => WebService.DisposeAsync().AsTask().Wait();
+        return AppBuilder.Configure<SmartLedgerAPP.App>()
+            .UseSkia()
+            .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
+    }
+}
