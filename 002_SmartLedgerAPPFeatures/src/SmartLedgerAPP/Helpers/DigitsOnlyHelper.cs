@@ -6,25 +6,25 @@ using Avalonia.Interactivity;
 namespace SmartLedgerAPP.Helpers;
 
 /// <summary>
-/// IsEnabled="True" on a TextBox lets only digits be typed into it.
+/// IsEnabled="True" on a TextBox or NumericUpDown lets only digits be typed into it.
 /// </summary>
 public static class DigitsOnlyHelper
 {
     public static readonly AttachedProperty<bool> IsEnabledProperty =
-        AvaloniaProperty.RegisterAttached<TextBox, bool>("IsEnabled", typeof(DigitsOnlyHelper));
+        AvaloniaProperty.RegisterAttached<Control, bool>("IsEnabled", typeof(DigitsOnlyHelper));
 
-    public static bool GetIsEnabled(TextBox element) => element.GetValue(IsEnabledProperty);
+    public static bool GetIsEnabled(Control element) => element.GetValue(IsEnabledProperty);
 
-    public static void SetIsEnabled(TextBox element, bool value) => element.SetValue(IsEnabledProperty, value);
+    public static void SetIsEnabled(Control element, bool value) => element.SetValue(IsEnabledProperty, value);
 
     static DigitsOnlyHelper()
     {
-        IsEnabledProperty.Changed.AddClassHandler<TextBox>((textBox, e) =>
+        IsEnabledProperty.Changed.AddClassHandler<Control>((control, e) =>
         {
             if (e.NewValue is true)
-                textBox.AddHandler(InputElement.TextInputEvent, OnTextInput, RoutingStrategies.Tunnel);
+                control.AddHandler(InputElement.TextInputEvent, OnTextInput, RoutingStrategies.Tunnel);
             else
-                textBox.RemoveHandler(InputElement.TextInputEvent, OnTextInput);
+                control.RemoveHandler(InputElement.TextInputEvent, OnTextInput);
         });
     }
 
