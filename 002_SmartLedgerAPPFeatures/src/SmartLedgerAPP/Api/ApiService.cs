@@ -39,8 +39,6 @@ public class ApiService
     // Serial
     public Task<Result<string>> GetNextSerialCode(string prefix) => PostAsync<string>(ApiEndpoints.SerialGetNextCode, prefix);
 
-    // Auth
-
     // Category, Position, ExchangeRate, ProductUnit, PurifiedWaterProduct
     public Task<Result<CategoryResponseModel>> CategoryCreate(CategoryRequestModel request) => PostAsync<CategoryResponseModel>(ApiEndpoints.CreateCategory, request);
     public Task<Result<CategoryResponseModel>> CategoryUpdate(CategoryRequestModel request) => PostAsync<CategoryResponseModel>(ApiEndpoints.UpdateCategory, request);
