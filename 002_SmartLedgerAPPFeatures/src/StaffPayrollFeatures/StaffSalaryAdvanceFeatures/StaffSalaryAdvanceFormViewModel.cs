@@ -496,9 +496,11 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeature
                     response.Data.Adapt(Advance);
                     // Setting year and month runs SyncWithdrawalMonth, which rewrites AdvanceDate
                     // to the first day of that month. Any day part loaded from the service is
-                    // replaced by day 1.
-                    WithdrawalYear = Advance.AdvanceDate.Year;
-                    WithdrawalMonthNumber = Advance.AdvanceDate.Month;
+                    // replaced by day 1. The loaded date is read first, as the year's change
+                    // already rewrites it with the form's old month.
+                    var advanceDate = Advance.AdvanceDate;
+                    WithdrawalYear = advanceDate.Year;
+                    WithdrawalMonthNumber = advanceDate.Month;
                     // The staff list and this record load independently. Whichever finishes second
                     // performs the selection, because SelectCurrentStaff is called from both
                     // places.
