@@ -124,9 +124,9 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.StaffJobHistoryFeatures
             if (value != null && string.IsNullOrWhiteSpace(Record.Position))
             {
                 Record.Position = value.Position;
-                // Record is a single object, so its own property change is raised to refresh
-                // bindings of nested fields.
-                OnPropertyChanged(nameof(Record));
+                // Bindings re-read nested fields only when Record is another object, so a copy
+                // replaces it.
+                Record = Record.Adapt<StaffJobHistoryRequestModel>();
             }
         }
 
