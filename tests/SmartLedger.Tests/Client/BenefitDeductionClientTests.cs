@@ -125,6 +125,7 @@ public class BenefitDeductionClientTests
         // Closing the workspace reloads the tab, as the enter command does when its dialog closes.
         window.Close();
         await tab.DataGrid.ReloadServerDataAsync();
+        await Until(() => !tab.DataGrid.IsLoading);
         Assert.Equal((20000m, 5000m, 15000m), Totals(Assert.Single(tab.DataGrid.Items)));
     }
 

@@ -100,6 +100,7 @@ public class StaffClientTests
 
         await edit.DeleteStaffCommand.ExecuteAsync(null);
         await list.DataGrid.ReloadServerDataAsync();
+        await Until(() => !list.DataGrid.IsLoading);
         Assert.Empty(list.DataGrid.Items);
 
         var empty = new StaffFormViewModel();
@@ -129,6 +130,8 @@ public class StaffClientTests
         Assert.True(closed);
 
         await history.DataGrid.ReloadServerDataAsync();
+
+        await Until(() => !history.DataGrid.IsLoading);
         await Until(() => history.CurrentPosition == "Supervisor");
         Assert.Equal(new[] { ("Supervisor", 450000m), (position, 300000m) }, history.DataGrid.Items.Select(x => (x.Position, x.BaseSalary)));
     }
@@ -156,6 +159,8 @@ public class StaffClientTests
         Assert.True(form.Saved, form.ErrorMessage);
 
         await list.DataGrid.ReloadServerDataAsync();
+
+        await Until(() => !list.DataGrid.IsLoading);
         row = Assert.Single(list.DataGrid.Items);
         Assert.Equal((450000m, (DateOnly?)Today), (row.BaseSalary, row.EffectiveStartDate));
         var history = new EmployeeDetailHistoryViewModel(await FindStaff(tag));
@@ -188,6 +193,7 @@ public class StaffClientTests
         await add.CreateRecordCommand.ExecuteAsync(null);
         Assert.False(window.IsVisible, add.ErrorMessage);
         await list.DataGrid.ReloadServerDataAsync();
+        await Until(() => !list.DataGrid.IsLoading);
         var row = Assert.Single(list.DataGrid.Items);
         Assert.Equal(($"Kyaw {tag}", position, 350000m, Today), (row.StaffName, row.Position, row.BaseSalary, row.EffectiveStartDate));
 
@@ -199,11 +205,13 @@ public class StaffClientTests
         await edit.UpdateRecordCommand.ExecuteAsync(null);
         Assert.Equal(string.Empty, edit.ErrorMessage);
         await list.DataGrid.ReloadServerDataAsync();
+        await Until(() => !list.DataGrid.IsLoading);
         row = Assert.Single(list.DataGrid.Items);
         Assert.Equal((position, 380000m, (DateOnly?)Today.AddMonths(1)), (row.Position, row.BaseSalary, row.EffectiveEndDate));
 
         await edit.DeleteRecordCommand.ExecuteAsync(null);
         await list.DataGrid.ReloadServerDataAsync();
+        await Until(() => !list.DataGrid.IsLoading);
         Assert.Empty(list.DataGrid.Items);
     }
 }

@@ -13,6 +13,7 @@ public partial class DataListViewModel<T> : ObservableObject
 {
     private readonly Func<PageSettingModel, Task<PagedResult<T>>> _loadPage;
     private int _loadedPageSize;
+    private int _reloadCount;
 
     public ObservableCollection<T> Items { get; } = new();
     public List<int> PageSizeOptions { get; } = [10, 20, 50, 100];
@@ -37,14 +38,17 @@ public partial class DataListViewModel<T> : ObservableObject
     }
 
     /// <summary>
-    /// Loads the current page with the current search text and page size.
+    /// Loads the current page with the current search text and page size. When a later reload has
+    /// started meanwhile, its rows win and this one's are dropped.
     /// </summary>
     public async Task ReloadServerDataAsync()
     {
+        var reload = ++_reloadCount;
         IsLoading = true;
         try
         {
             var page = await _loadPage(new PageSettingModel { PageNo = CurrentPage, PageSize = PageSize, SearchValue = SearchText });
+            if (reload != _reloadCount) return;
             _loadedPageSize = PageSize;
             Items.Clear();
             foreach (var item in page.Items)
@@ -54,7 +58,7 @@ public partial class DataListViewModel<T> : ObservableObject
         }
         finally
         {
-            IsLoading = false;
+            if (reload == _reloadCount) IsLoading = false;
         }
     }
 
