@@ -290,10 +290,9 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.AttendanceBonusSettingFea
                 {
                     // API Response Model ထဲမှ Data အတိုင်း RequestModel ထဲသို့ Mapping ပြန်ချရန်
                     result.Data.Adapt(Setting);
-                    // Assigning these properties triggers SyncEffectiveMonth, which rewrites
-                    // Setting.EffectiveMonth to day 1 of the shown month.
-                    EffectiveYear = Setting.EffectiveMonth.Year;
-                    EffectiveMonthNumber = Setting.EffectiveMonth.Month;
+                    // Each assignment triggers SyncEffectiveMonth, which rewrites Setting.EffectiveMonth
+                    // from the shown year and month, so both are read from the rule before either is set.
+                    (EffectiveYear, EffectiveMonthNumber) = (Setting.EffectiveMonth.Year, Setting.EffectiveMonth.Month);
 
                     // ရှင်းလင်းစွာ ထုတ်ယူပြသရန် ကွဲပြားသော Property တစ်ခုဆီသို့ ပို့ပေးမည်
                     OnPropertyChanged(nameof(AllowedAbsentDaysValue));
