@@ -9,6 +9,8 @@ using System.Globalization;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.AttendanceBonusSettingFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.AttendanceFeatures;
 
+using static SmartLedger.Tests.Client.ClientTestApp;
+
 namespace SmartLedger.Tests.Client;
 
 [Collection("Client")]
@@ -32,14 +34,6 @@ public class AttendanceClientTests
         return tag;
     }
 
-    /// <summary>
-    /// Waits for a load that a view model starts on its own without awaiting it.
-    /// </summary>
-    private static async Task Until(Func<bool> done)
-    {
-        for (var i = 0; i < 500 && !done(); i++) await Task.Delay(10);
-        Assert.True(done());
-    }
 
     /// <summary>
     /// The attendance tab as the staff-payroll page makes it, searched for the test's staff.

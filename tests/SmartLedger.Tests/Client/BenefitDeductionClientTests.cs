@@ -7,16 +7,13 @@ using Domain.Features.StaffPayrollFeatures.StaffBenefitDeductionFeatures;
 using Domain.Features.StaffPayrollFeatures.StaffFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.BenefitDeductionFeatures;
 
+using static SmartLedger.Tests.Client.ClientTestApp;
+
 namespace SmartLedger.Tests.Client;
 
 [Collection("Client")]
 public class BenefitDeductionClientTests
 {
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(25);
-        Assert.True(condition());
-    }
 
     private static async Task<int> CreateStaff(string name)
     {

@@ -25,4 +25,15 @@ public static class ClientTestApp
             .UseSkia()
             .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
     }
+
+    /// <summary>
+    /// Waits up to ten seconds for what a view model loads without being awaited (its first page,
+    /// its pickers, a posted reload).
+    /// </summary>
+    public static async Task Until(Func<bool> condition)
+    {
+        for (var i = 0; i < 400 && !condition(); i++)
+            await Task.Delay(25);
+        Assert.True(condition());
+    }
 }

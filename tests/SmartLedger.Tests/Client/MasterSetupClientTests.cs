@@ -15,6 +15,8 @@ using SmartLedgerAPP.Features.MasterSetupFeatures.RawMaterialFeatures;
 using SmartLedgerAPP.Features.Reusable.DataList;
 using SmartLedgerAPP.Features.TownshipListFeatures;
 
+using static SmartLedger.Tests.Client.ClientTestApp;
+
 namespace SmartLedger.Tests.Client;
 
 /// <summary>
@@ -52,14 +54,6 @@ public class MasterSetupClientTests
         return closed;
     }
 
-    /// <summary>
-    /// For what the view models load without awaiting it: the forms' lookups, the lists' reloads.
-    /// </summary>
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var i = 0; i < 100 && !condition(); i++) await Task.Delay(50);
-        Assert.True(condition());
-    }
 
     private static async Task<string> NextCode(string prefix) =>
         (await ClientTestApp.WebService.Post<string>("api/serialtracker/GetNextCode", prefix)).Data!;

@@ -9,6 +9,8 @@ using SmartLedgerAPP.Features.StaffPayrollFeatures.SalaryManagementFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.StaffFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.StaffJobHistoryFeatures;
 
+using static SmartLedger.Tests.Client.ClientTestApp;
+
 namespace SmartLedger.Tests.Client;
 
 /// <summary>
@@ -20,15 +22,6 @@ public class StaffClientTests
 {
     private static readonly DateOnly Today = DateOnly.FromDateTime(DateTime.Today);
 
-    /// <summary>
-    /// Waits for what a view model loads without being awaited (its first page, its pickers).
-    /// </summary>
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var i = 0; i < 400 && !condition(); i++)
-            await Task.Delay(25);
-        Assert.True(condition());
-    }
 
     private static async Task<string> CreatePosition()
     {

@@ -3,6 +3,8 @@ using Domain.Features.StaffPayrollFeatures.StaffFeatures;
 using Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures;
 
+using static SmartLedger.Tests.Client.ClientTestApp;
+
 namespace SmartLedger.Tests.Client;
 
 [Collection("Client")]
@@ -10,11 +12,6 @@ public class StaffSalaryAdvanceClientTests
 {
     private const string OpenAdvanceWarning = "ဤဝန်ထမ်းသည် ယခင် ကြိုတင်ထုတ်ယူငွေ မရှင်းရသေးပါ (ကျန်ငွေ ရှိနေပါသည်)";
 
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(25);
-        Assert.True(condition());
-    }
 
     /// <summary>
     /// A staff member made through the staff api, with a unique name, as the advance form's lookup lists him.

@@ -157,7 +157,7 @@ public class SalaryPayoutService : ISalaryPayoutService
         List<StaffBenefitDeduction> Lines);
 
     /// <summary>
-    /// The month's figures (issue 9): nothing is calculated without a job-history record in force at
+    /// The month's figures: nothing is calculated without a job-history record in force at
     /// the month's end. The repayments and lines are the tracked rows that PayOut changes.
     /// </summary>
     private async Task<Computation> ComputeAsync(Staff staff, SalaryPayoutRequestModel request)
