@@ -41,9 +41,7 @@ public class AttendanceClientTests
     private static async Task<AttendanceListViewModel> OpenTab(string tag)
     {
         var list = new AttendanceListViewModel();
-        await Until(() => !list.DataGrid.IsLoading);
-        list.DataGrid.SearchText = tag;
-        await list.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(list.DataGrid, tag);
         return list;
     }
 
@@ -96,8 +94,7 @@ public class AttendanceClientTests
         Assert.InRange(monthEnd, list.SelectedWeekRange!.WeekStart, list.SelectedWeekRange.WeekEnd);
         Assert.False(list.NextMonthCommand.CanExecute(null));
 
-        list.DataGrid.SearchText = null;
-        await list.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(list.DataGrid, null);
         Assert.Equal((await ClientTestApp.WebService.Post<List<StaffResponseModel>>("api/Staff/GetAll")).Data!.Count, list.DataGrid.TotalItems);
     }
 

@@ -39,9 +39,7 @@ public class BenefitDeductionClientTests
     private static async Task<BenefitDeductionListViewModel> OpenTab(string search)
     {
         var tab = new BenefitDeductionListViewModel();
-        await Until(() => !tab.DataGrid.IsLoading);
-        tab.DataGrid.SearchText = search;
-        await tab.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(tab.DataGrid, search);
         return tab;
     }
 
@@ -63,8 +61,7 @@ public class BenefitDeductionClientTests
         Assert.Equal("MARCH 2025", tab.DataGrid.Items[0].StatementMonth);
         Assert.Equal((0m, 0m, 0m), Totals(tab.DataGrid.Items[1]));
 
-        tab.DataGrid.SearchText = $"{tag}-B";
-        await tab.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(tab.DataGrid, $"{tag}-B");
         Assert.Equal($"BD-{tag}-B", Assert.Single(tab.DataGrid.Items).StaffNameMyanmar);
     }
 

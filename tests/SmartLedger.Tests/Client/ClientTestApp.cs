@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Headless;
+using SmartLedgerAPP.Features.Reusable.DataList;
 
 [assembly: AvaloniaTestApplication(typeof(SmartLedger.Tests.Client.ClientTestApp))]
 
@@ -35,5 +36,19 @@ public static class ClientTestApp
         for (var i = 0; i < 400 && !condition(); i++)
             await Task.Delay(25);
         Assert.True(condition());
+    }
+
+    /// <summary>
+    /// The rows a list shows after a search. A saved form's refresh message reloads the list
+    /// without waiting, and a later reload drops an earlier one's rows, so the search waits for the
+    /// list to settle.
+    /// </summary>
+    public static async Task<List<T>> Search<T>(DataListViewModel<T> grid, string? text)
+    {
+        await Until(() => !grid.IsLoading);
+        grid.SearchText = text;
+        await grid.SearchCommand.ExecuteAsync(null);
+        await Until(() => !grid.IsLoading);
+        return grid.Items.ToList();
     }
 }

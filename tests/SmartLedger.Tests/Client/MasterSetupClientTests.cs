@@ -31,19 +31,6 @@ public class MasterSetupClientTests
     private static string Tag() => Guid.NewGuid().ToString("N")[..8];
 
     /// <summary>
-    /// The rows the list shows after a search; its total is the rows found. A saved form's refresh
-    /// message reloads the list without waiting, so that reload ends first.
-    /// </summary>
-    private static async Task<List<T>> Search<T>(DataListViewModel<T> grid, string text)
-    {
-        await Until(() => !grid.IsLoading);
-        grid.SearchText = text;
-        await grid.SearchCommand.ExecuteAsync(null);
-        Assert.Equal(grid.Items.Count, grid.TotalItems);
-        return grid.Items.ToList();
-    }
-
-    /// <summary>
     /// Runs a form command; true when the form asked its window to close.
     /// </summary>
     private static async Task<bool> Closes(Action<Action> setCloseAction, IAsyncRelayCommand command)

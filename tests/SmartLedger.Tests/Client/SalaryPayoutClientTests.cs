@@ -11,6 +11,8 @@ using Domain.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeatures;
 using SmartLedgerAPP.Api;
 using SmartLedgerAPP.Features.StaffPayrollFeatures.SalaryPayoutFeatures;
 
+using static SmartLedger.Tests.Client.ClientTestApp;
+
 namespace SmartLedger.Tests.Client;
 
 /// <summary>
@@ -45,9 +47,7 @@ public class SalaryPayoutClientTests
     private static async Task<(SalaryPayoutListViewModel Tab, SalaryPayoutListResponseModel Row, SalaryPayoutDetailViewModel Detail)> Open(string name)
     {
         var tab = new SalaryPayoutListViewModel();
-        while (tab.DataGrid.IsLoading) await Task.Delay(10);
-        tab.DataGrid.SearchText = name;
-        await tab.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(tab.DataGrid, name);
         var row = Assert.Single(tab.DataGrid.Items);
 
         var detail = new SalaryPayoutDetailViewModel(row.StaffId, tab.SelectedYear, tab.SelectedMonth);

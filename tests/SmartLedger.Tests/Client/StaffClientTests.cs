@@ -53,9 +53,7 @@ public class StaffClientTests
     private static async Task<StaffResponseModel> FindStaff(string name)
     {
         var list = new StaffListViewModel();
-        await Until(() => !list.DataGrid.IsLoading);
-        list.DataGrid.SearchText = name;
-        await list.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(list.DataGrid, name);
         return Assert.Single(list.DataGrid.Items);
     }
 
@@ -71,8 +69,7 @@ public class StaffClientTests
         Assert.Matches(@"^ST\d{3}$", added.Staff.StaffCode);
         await AddStaff($"Mya {tag}", position);
 
-        list.DataGrid.SearchText = tag;
-        await list.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(list.DataGrid, tag);
         Assert.Equal(2, list.DataGrid.TotalItems);
         await list.DataGrid.ChangePageSizeCommand.ExecuteAsync(1);
         Assert.Equal((2, 1), (list.DataGrid.TotalPages, list.DataGrid.Items.Count));
@@ -87,8 +84,7 @@ public class StaffClientTests
         edit.Staff.Name = $"Aung Aung {tag}";
         await edit.UpdateStaffCommand.ExecuteAsync(null);
         Assert.Equal(string.Empty, edit.ErrorMessage);
-        list.DataGrid.SearchText = $"Aung Aung {tag}";
-        await list.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(list.DataGrid, $"Aung Aung {tag}");
         Assert.Equal(position, Assert.Single(list.DataGrid.Items).Position);
 
         await edit.DeleteStaffCommand.ExecuteAsync(null);
@@ -136,9 +132,7 @@ public class StaffClientTests
         var position = await CreatePosition();
         await AddStaff($"Su {tag}", position, 300000);
         var list = new SalaryManagementListViewModel();
-        await Until(() => !list.DataGrid.IsLoading);
-        list.DataGrid.SearchText = tag;
-        await list.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(list.DataGrid, tag);
         var row = Assert.Single(list.DataGrid.Items);
         Assert.Equal((position, 300000m), (row.Position, row.BaseSalary));
 
@@ -168,9 +162,7 @@ public class StaffClientTests
         var position = await CreatePosition();
         await AddStaff($"Kyaw {tag}", position);
         var list = new StaffJobHistoryListViewModel();
-        await Until(() => !list.DataGrid.IsLoading);
-        list.DataGrid.SearchText = tag;
-        await list.DataGrid.SearchCommand.ExecuteAsync(null);
+        await Search(list.DataGrid, tag);
         Assert.Empty(list.DataGrid.Items);
 
         var add = new StaffJobHistoryFormViewModel();
