@@ -111,6 +111,29 @@ public class MasterSetupClientTests
     }
 
     [AvaloniaFact]
+    public async Task Categories_DeletingTheOnlyRowOfTheLastPage_ShowsTheNewLastPage()
+    {
+        var tag = Tag();
+        var list = new CategoryListViewModel();
+        foreach (var name in new[] { "First ", "Second " })
+        {
+            var form = new CategoryFormViewModel();
+            await form.GetNextCategoryCode();
+            (form.Category.CategoryNameEn, form.Category.CategoryNameMm) = (name + tag, "အမျိုးအစား " + name + tag);
+            Assert.True(await Closes(a => form.CloseAction = a, form.CreateCategoryCommand));
+        }
+        await Search(list.DataGrid, tag);
+        await list.DataGrid.ChangePageSizeCommand.ExecuteAsync(1);
+        await list.DataGrid.NextPageCommand.ExecuteAsync(null);
+
+        var edit = new CategoryFormViewModel();
+        await edit.LoadCategoryDataAsync(Assert.Single(list.DataGrid.Items).Id);
+        Assert.True(await Closes(a => edit.CloseAction = a, edit.DeleteCategoryCommand));
+        await Until(() => !list.DataGrid.IsLoading);
+        Assert.Equal((1, 1, "First " + tag), (list.DataGrid.CurrentPage, list.DataGrid.TotalPages, Assert.Single(list.DataGrid.Items).CategoryNameEn));
+    }
+
+    [AvaloniaFact]
     public async Task Positions_AddSearchEditDelete_EmptyNameSendsNothing()
     {
         var tag = Tag();

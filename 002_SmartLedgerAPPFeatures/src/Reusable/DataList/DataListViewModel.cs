@@ -38,8 +38,9 @@ public partial class DataListViewModel<T> : ObservableObject
     }
 
     /// <summary>
-    /// Loads the current page with the current search text and page size. When a later reload has
-    /// started meanwhile, its rows win and this one's are dropped.
+    /// Loads the current page with the current search text and page size; a page past the last one
+    /// (its rows deleted) goes to the last page. When a later reload has started meanwhile, its rows
+    /// win and this one's are dropped.
     /// </summary>
     public async Task ReloadServerDataAsync()
     {
@@ -55,6 +56,11 @@ public partial class DataListViewModel<T> : ObservableObject
                 Items.Add(item);
             TotalItems = page.TotalCount;
             TotalPages = Math.Max(1, (page.TotalCount + PageSize - 1) / PageSize);
+            if (CurrentPage > TotalPages)
+            {
+                CurrentPage = TotalPages;
+                await ReloadServerDataAsync();
+            }
         }
         finally
         {
