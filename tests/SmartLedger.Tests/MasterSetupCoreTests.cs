@@ -18,7 +18,7 @@ public class MasterSetupCoreTests : IAsyncLifetime
     private Task<Result<PurifiedWaterProductResponseModel>> CreateProduct(string nameEng) =>
         _api.Post<PurifiedWaterProductResponseModel>("api/PurifiedWaterProduct/Create", new PurifiedWaterProductRequestModel
         {
-            ProductCode = "ignored", ProductNameEng = nameEng, ProductName = "ရေသန့်", ProductType = "Bottle", Unit = "Btl"
+            ProductCode = "ignored", ProductNameEng = nameEng, ProductName = "ရေသန့်", ProductType = "Bottle", Unit = "Btl", CreatedBy = 1
         });
 
     [Fact]
@@ -40,10 +40,11 @@ public class MasterSetupCoreTests : IAsyncLifetime
         var first = (await _api.Post<PurifiedWaterProductResponseModel>("api/PurifiedWaterProduct/GetById", 1)).Data!;
         var update = new PurifiedWaterProductRequestModel
         {
-            Id = first.Id, ProductCode = first.ProductCode, ProductNameEng = "Water 1 Litre", ProductName = first.ProductName, ProductType = first.ProductType, Unit = first.Unit
+            Id = first.Id, ProductCode = "WP009", ProductNameEng = "Water 1 Litre", ProductName = first.ProductName, ProductType = first.ProductType, Unit = first.Unit
         };
         Assert.True((await _api.Post<PurifiedWaterProductResponseModel>("api/PurifiedWaterProduct/Update", update)).IsSuccess);
-        Assert.Equal("Water 1 Litre", (await _api.Post<PurifiedWaterProductResponseModel>("api/PurifiedWaterProduct/GetById", 1)).Data!.ProductNameEng);
+        var updated = (await _api.Post<PurifiedWaterProductResponseModel>("api/PurifiedWaterProduct/GetById", 1)).Data!;
+        Assert.Equal(("Water 1 Litre", "WP001", 1), (updated.ProductNameEng, updated.ProductCode, updated.CreatedBy));
 
         update.ProductCode = " wp002 ";
         var duplicate = await _api.Post<PurifiedWaterProductResponseModel>("api/PurifiedWaterProduct/Update", update);
@@ -68,12 +69,16 @@ public class MasterSetupCoreTests : IAsyncLifetime
         var lookup = Assert.Single((await _api.Post<List<UnitLookupResponseModel>>("api/ProductUnits/lookup")).Data!);
         Assert.Equal("ကီလို (kg)", lookup.DisplayText);
 
-        var material = new RawMaterialRequestModel { NameEn = "Bottle Cap", NameMm = "အဖုံး", Type = "Packaging", UnitId = saved.Id };
+        var material = new RawMaterialRequestModel { NameEn = "Bottle Cap", NameMm = "အဖုံး", Type = "Packaging", UnitId = saved.Id, CreatedBy = 1 };
         Assert.True((await _api.Post<RawMaterialResponseModel>("api/rawmaterial/create", material)).IsSuccess);
         var list = await _api.Post<PagingResponse<RawMaterialResponseModel>>("api/rawmaterial/getAllPaginated", Page("cap"));
         var row = Assert.Single(list.Data!.DataList);
         Assert.Equal("RM001", row.RmCode);
         Assert.Equal("ကီလို (kg)", row.UnitName);
+        var update = new RawMaterialRequestModel { Id = row.Id, NameEn = row.NameEn, NameMm = row.NameMm, Type = "Plastic", UnitId = saved.Id };
+        Assert.True((await _api.Post<RawMaterialResponseModel>("api/rawmaterial/update", update)).IsSuccess);
+        var updated = (await _api.Post<RawMaterialResponseModel>("api/rawmaterial/getById", row.Id)).Data!;
+        Assert.Equal(("Plastic", "RM001", 1), (updated.Type, updated.RmCode, updated.CreatedBy));
 
         material.NameEn = "  BOTTLE cap ";
         material.NameMm = "အခြား";

@@ -159,9 +159,12 @@ namespace Domain.Features.MasterSetupFeatures.PurifiedWaterProductFeatures
                 if (item == null)
                     return Result<PurifiedWaterProductResponseModel>.NotFoundError("{0} is not found.".Format("Purified Water Product"), null);
 
-                // Mapster copies every request field onto the tracked entity, including
-                // ProductCode, CreatedBy and ModifiedBy, so those values come from the client.
+                // Mapster copies every request field onto the tracked entity, so the generated
+                // ProductCode and CreatedBy are put back from the stored row; ModifiedBy comes
+                // from the client.
+                var (productCode, createdBy) = (item.ProductCode, item.CreatedBy);
                 request.Adapt(item);
+                (item.ProductCode, item.CreatedBy) = (productCode, createdBy);
                 item.ModifiedDate = _baseService.CurrentMyanmarDateTime;
 
                 _context.PurifiedWaterProducts.Update(item);

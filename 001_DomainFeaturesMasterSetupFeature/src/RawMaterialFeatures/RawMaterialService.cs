@@ -146,14 +146,16 @@ public class RawMaterialService : IRawMaterialService
             }
 
             // Mapster copies the request onto the tracked entity, including Id and any fields the
-            // request carries.
+            // request carries; CreatedBy is put back from the stored row.
+            var (rmCode, createdBy) = (rawMaterialDb.RmCode, rawMaterialDb.CreatedBy);
             request.Adapt(rawMaterialDb);
+            rawMaterialDb.CreatedBy = createdBy;
 
-            // The mapping can overwrite RmCode from the request, so a blank result is replaced
-            // with a placeholder rather than saved empty.
+            // The mapping can overwrite RmCode from the request, so a blank result keeps the
+            // stored code rather than being saved empty.
             if (string.IsNullOrWhiteSpace(rawMaterialDb.RmCode))
             {
-                rawMaterialDb.RmCode = "XXX";
+                rawMaterialDb.RmCode = rmCode;
             }
             rawMaterialDb.ModifiedDate = _baseService.CurrentMyanmarDateTime;
             _context.RawMaterials.Update(rawMaterialDb);
