@@ -137,14 +137,14 @@ public class AttendanceClientTests
     }
 
     [AvaloniaFact]
-    public async Task Details_ShowTheStaffMonthCountsAndWhetherTheBonusIsEarned()
+    public async Task Details_ShowTheStaffMonthCountsAndWhetherTheBonusIsEarned_TheTabFlagsAbsencesOverTheAllowance()
     {
         var tag = await AddStaff();
         var list = await OpenTab(tag);
         await Run(() => list.PreviousMonthCommand.Execute(null), list);
         var month = new DateOnly(list.SelectedYear, list.SelectedMonth, 1);
         var created = await ClientTestApp.WebService.Post<AttendanceBonusSettingResponseModel>("api/AttendanceBonusSetting/Create",
-            new AttendanceBonusSettingRequestModel { EffectiveMonth = month, AllowedAbsentDays = 1, BonusAmount = 20000 });
+            new AttendanceBonusSettingRequestModel { EffectiveMonth = month, AllowedAbsentDays = 2, BonusAmount = 20000 });
         // On a duplicate the month's existing rule, which is then the one in force.
         var rule = created.Data!;
         var row = list.DataGrid.Items.OrderBy(r => r.StaffName).First();
@@ -159,10 +159,15 @@ public class AttendanceClientTests
         Assert.Equal((1, rule.AllowedAbsentDays, rule.AllowedAbsentDays, rule.BonusAmount, true),
             (detail.TotalPresentDays, detail.TotalAbsentDays, detail.AllowedAbsentDays, detail.BonusAmount, detail.BonusEarned));
         Assert.Equal(month.AddMonths(1).AddDays(-1).Day, detail.Days.Count);
+        await list.RefreshAsync();
+        var tabRow = list.DataGrid.Items.Single(r => r.StaffId == row.StaffId);
+        Assert.Equal((rule.AllowedAbsentDays, false), (tabRow.TotalAbsentDays, tabRow.AllowanceExceeded));
 
         await Mark(row.StaffId, "ABSENT", month.AddDays(rule.AllowedAbsentDays));
         await detail.LoadAsync(row.StaffId, list.SelectedYear, list.SelectedMonth);
         Assert.Equal((0, rule.AllowedAbsentDays + 1, false), (detail.TotalPresentDays, detail.TotalAbsentDays, detail.BonusEarned));
+        await list.RefreshAsync();
+        Assert.True(list.DataGrid.Items.Single(r => r.StaffId == row.StaffId).AllowanceExceeded);
         if (created.IsSuccess)
             await ClientTestApp.WebService.Post<AttendanceBonusSettingResponseModel>("api/AttendanceBonusSetting/Delete", rule.Id);
     }

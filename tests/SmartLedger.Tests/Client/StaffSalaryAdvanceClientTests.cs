@@ -92,6 +92,19 @@ public class StaffSalaryAdvanceClientTests
     }
 
     [AvaloniaFact]
+    public async Task Settle_SavesTheAdvanceSettledWithNothingRemaining()
+    {
+        var staff = await CreateStaff($"Adv-{Guid.NewGuid():N}"[..12]);
+        var row = await AddAdvance(staff);
+        var edit = new StaffSalaryAdvanceFormViewModel();
+        await edit.LoadAdvanceDataAsync(row.Id);
+        await edit.SettleAdvanceCommand.ExecuteAsync(null);
+        Assert.Equal((string.Empty, false), (edit.ErrorMessage, edit.CanEditDetails));
+        var saved = Assert.Single(await ListRows(staff.Name));
+        Assert.Equal((true, 0m), (saved.IsSettled, saved.RemainingAmount));
+    }
+
+    [AvaloniaFact]
     public async Task Edit_RepaymentAndSettledAreSaved_DeleteRemovesTheRow()
     {
         var staff = await CreateStaff($"Adv-{Guid.NewGuid():N}"[..12]);

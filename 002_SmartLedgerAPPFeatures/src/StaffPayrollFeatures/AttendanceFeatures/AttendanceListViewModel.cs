@@ -339,9 +339,9 @@ public partial class AttendanceRowViewModel : ObservableObject
     // Per-staff allowed absent days for the month, as returned by the server.
     public int? AllowedAbsentDaysForMonth { get; set; } = 1;
 
-    /// <summary>Fixed absence threshold: more than 1 "ပျက်" day, regardless of the per-staff
-    /// allowance.</summary>
-    public bool AllowanceExceeded => TotalAbsentDays > 1;
+    /// <summary>More "ပျက်" days than the staff member's allowance for the month (1 when the
+    /// server sent none).</summary>
+    public bool AllowanceExceeded => TotalAbsentDays > (AllowedAbsentDaysForMonth ?? 1);
 
     [ObservableProperty] private decimal _bonusAmount;
     [ObservableProperty] private int _totalPresentDays;

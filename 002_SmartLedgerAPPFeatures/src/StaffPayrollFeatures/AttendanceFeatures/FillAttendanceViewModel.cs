@@ -221,6 +221,7 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.AttendanceFeatures
         private async Task LoadGridAsync()
         {
             if (SelectedWeekRange is null) return;
+            var week = SelectedWeekRange;
 
             try
             {
@@ -240,6 +241,9 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.AttendanceFeatures
                     PageSetting = new PageSettingModel { PageNo = 1, PageSize = int.MaxValue }
                 };
                 var result = await _apiService.GetStaffAttendanceWeeklyGrid(request);
+                // A week chosen meanwhile has started its own load, so this older week's rows are
+                // dropped.
+                if (week != SelectedWeekRange) return;
 
                 // Rows are cleared only after the await, so the old grid stays visible while
                 // loading. On failure, the grid ends up empty next to the error.

@@ -65,7 +65,7 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.BenefitDeductionFeatures
                     };
                 }
 
-                ErrorMessage = response.Message ?? string.Empty;
+                ErrorMessage = response?.Message ?? "ဒေတာ ရယူ၍မရပါ။";
             }
             catch (System.Exception ex)
             {

@@ -41,8 +41,7 @@ public partial class StaffFormViewModel : ViewModelBase
         // New records default to someone turning 18 today and joining today.
         Staff.Dob = DateOnly.FromDateTime(DateTime.Today.AddYears(-18));
         Staff.JoinDate = DateOnly.FromDateTime(DateTime.Today);
-        // Fire-and-forget from the constructor; failures are swallowed below, leaving the position
-        // list empty with no error shown.
+        // Fire-and-forget from the constructor; a failure is shown through ErrorMessage.
         _ = LoadPositionsAsync();
     }
 
@@ -74,8 +73,9 @@ public partial class StaffFormViewModel : ViewModelBase
                 });
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            ErrorMessage = "ရာထူးစာရင်း ဆွဲယူခြင်း မအောင်မြင်ပါ: " + ex.Message;
         }
     }
 

@@ -87,8 +87,8 @@ public partial class AddEmployeeRecordViewModel : ViewModelBase
         }
         
         // An empty end date means open-ended and passes; equal start and end dates are also
-        // accepted.
-        if (EffectiveEndDateOffset != null && EffectiveEndDateOffset < EffectiveStartDateOffset)
+        // accepted, whatever the time of day of each.
+        if (EffectiveEndDateOffset != null && EffectiveEndDateOffset.Value.Date < EffectiveStartDateOffset.Value.Date)
         {
             ErrorMessage = "ပြီးဆုံးသည့်ရက်စွဲသည် စတင်သည့်ရက်စွဲထက် မစောရပါ။";
             return;

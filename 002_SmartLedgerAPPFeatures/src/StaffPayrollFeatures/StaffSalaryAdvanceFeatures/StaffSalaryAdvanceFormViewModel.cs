@@ -329,8 +329,9 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeature
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                ErrorMessage = $"ဝန်ထမ်း အချက်အလက် ဆွဲယူခြင်း မအောင်မြင်ပါ: {ex.Message}";
             }
         }
 
@@ -377,7 +378,7 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeature
             // full advance is still owed.
             if (Advance.Id == 0 && Advance.RemainingAmount <= 0 && !Advance.IsSettled)
             {
-                Advance.RemainingAmount = Advance.AdvanceAmount;
+                RemainingAmount = Advance.AdvanceAmount;
                 OnPropertyChanged(nameof(Advance));
             }
         }
@@ -570,8 +571,8 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.StaffSalaryAdvanceFeature
         {
             // Settling clears the balance and locks the detail fields through IsCleared and
             // CanEditDetails.
-            Advance.RemainingAmount = 0;
-            Advance.IsSettled = true;
+            RemainingAmount = 0;
+            IsSettled = true;
             OnPropertyChanged(nameof(Advance));
 
             // Only saved records are sent to the service here. For a new record the settled flag
