@@ -24,12 +24,13 @@ namespace SmartLedgerAPP.Helpers
                     SetIsDirty(control, true);
             });
             // Typing marks a text box dirty before it loses focus, so errors can show while the
-            // user is still typing.
+            // user is still typing; the text box handles its own text input, so handled events
+            // count too.
             InputElement.TextInputEvent.AddClassHandler<Control>((control, _) =>
             {
                 if (control is TextBox)
                     SetIsDirty(control, true);
-            });
+            }, handledEventsToo: true);
         }
     }
 }
