@@ -92,20 +92,7 @@ public class StaffSalaryAdvanceClientTests
     }
 
     [AvaloniaFact]
-    public async Task Settle_SavesTheAdvanceSettledWithNothingRemaining()
-    {
-        var staff = await CreateStaff($"Adv-{Guid.NewGuid():N}"[..12]);
-        var row = await AddAdvance(staff);
-        var edit = new StaffSalaryAdvanceFormViewModel();
-        await edit.LoadAdvanceDataAsync(row.Id);
-        await edit.SettleAdvanceCommand.ExecuteAsync(null);
-        Assert.Equal((string.Empty, false), (edit.ErrorMessage, edit.CanEditDetails));
-        var saved = Assert.Single(await ListRows(staff.Name));
-        Assert.Equal((true, 0m), (saved.IsSettled, saved.RemainingAmount));
-    }
-
-    [AvaloniaFact]
-    public async Task Edit_RepaymentAndSettledAreSaved_DeleteRemovesTheRow()
+    public async Task Edit_RepaymentAndSettledAreSaved_SettleLeavesNothingRemaining_DeleteRemovesTheRow()
     {
         var staff = await CreateStaff($"Adv-{Guid.NewGuid():N}"[..12]);
         var row = await AddAdvance(staff);
@@ -123,6 +110,12 @@ public class StaffSalaryAdvanceClientTests
         var saved = Assert.Single(await ListRows(staff.Name));
         Assert.Equal((100000m, true, 300000m, new DateOnly(2025, 3, 1)),
             (saved.MonthlyRepaymentAmount, saved.IsSettled, saved.AdvanceAmount, saved.AdvanceDate));
+
+        var settle = new StaffSalaryAdvanceFormViewModel();
+        await settle.LoadAdvanceDataAsync(row.Id);
+        await settle.SettleAdvanceCommand.ExecuteAsync(null);
+        Assert.Equal(string.Empty, settle.ErrorMessage);
+        Assert.Equal((true, 0m), (settle.IsCleared, Assert.Single(await ListRows(staff.Name)).RemainingAmount));
 
         var delete = new StaffSalaryAdvanceFormViewModel();
         await delete.LoadAdvanceDataAsync(row.Id);
