@@ -296,7 +296,7 @@ public class MasterSetupClientTests
         var unit = await SeedUnit(tag);
         var list = new RawMaterialListViewModel();
         var form = new RawMaterialFormViewModel();
-        await form.GetNextCategoryCode();
+        await form.GetNextRawMaterialCode();
         Assert.Equal(await NextCode("RM"), form.RawMaterial.RmCode);
         await Until(() => form.UnitList.Any(x => x.Id == unit.Id));
         Assert.Contains(form.RawMaterial.RmCode, InDialog(new RawMaterialCreateView(), form, Texts));

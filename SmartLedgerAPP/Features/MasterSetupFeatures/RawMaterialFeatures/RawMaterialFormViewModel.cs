@@ -177,7 +177,7 @@ namespace SmartLedgerAPP.Features.MasterSetupFeatures.RawMaterialFeatures
                 IsSaving = false;
             }
         }
-        public async Task GetNextCategoryCode()
+        public async Task GetNextRawMaterialCode()
         {
             try
             {

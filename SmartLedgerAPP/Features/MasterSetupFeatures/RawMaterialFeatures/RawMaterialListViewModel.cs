@@ -96,7 +96,7 @@ public partial class RawMaterialListViewModel : ViewModelBase, IRecipient<Refres
         var dialogViewModel = new RawMaterialFormViewModel();
          // The suggested code is fetched before the dialog is shown, so the form opens already
          // filled in.
-         await dialogViewModel.GetNextCategoryCode();
+         await dialogViewModel.GetNextRawMaterialCode();
         dialog.DataContext = dialogViewModel;
 
         // باز کردن دیالوگ

@@ -15,7 +15,7 @@ public partial class FillAttendanceView : Window
         // registered after this call.
         InitializeComponent();
 
-        // Register DataGrid cell value converters
+        // Register the attendance cell value converters
         var res = AttendanceGrid.Resources;
         // These keys are looked up by name, so each must match the resource key used in the grid
         // markup exactly.

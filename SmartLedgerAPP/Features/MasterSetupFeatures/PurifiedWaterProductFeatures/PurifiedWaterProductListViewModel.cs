@@ -98,9 +98,8 @@ public partial class PurifiedWaterProductListViewModel : ViewModelBase, IRecipie
 
         var dialogViewModel = new PurifiedWaterProductFormViewModel();
 
-        var purifiedWaterProductId = clickedProduct.Id;
         //load the product details
-        await dialogViewModel.LoadProductDataAsync(purifiedWaterProductId);
+        await dialogViewModel.LoadProductDataAsync(clickedProduct.Id);
 
         dialog.DataContext = dialogViewModel;
 
