@@ -59,7 +59,7 @@ public partial class TownshipListListViewModel : ViewModelBase, IRecipient<Refre
                 return new PagedResult<TownshipListResponseModel>
                 {
                     Items = result.Data.DataList ?? [],
-                    TotalCount = (int)result.Data.TotalCount
+                    TotalCount = result.Data.TotalCount
                 };
             }
         }

@@ -192,7 +192,7 @@ public class AttendanceClientTests
         Assert.Equal(1, closed);
         await Until(() => panel.Rules.Any(r => r.EffectiveMonth == month));
         var rule = panel.Rules.Single(r => r.EffectiveMonth == month);
-        Assert.Equal((30000m, 1, "UPCOMING"), (rule.BonusAmount, rule.AllowedAbsentDays, rule.Status));
+        Assert.Equal((30000m, 1, AttendanceBonusSettingResponseModel.Upcoming), (rule.BonusAmount, rule.AllowedAbsentDays, rule.Status));
 
         var second = new AttendanceBonusSettingFormViewModel { EffectiveYear = month.Year, EffectiveMonthNumber = month.Month, CloseAction = () => closed++ };
         second.Setting.BonusAmount = 40000;

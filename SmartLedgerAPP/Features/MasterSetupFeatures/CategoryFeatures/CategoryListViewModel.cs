@@ -111,9 +111,8 @@ public partial class CategoryListViewModel : ViewModelBase, IRecipient<RefreshCa
         
         var dialog = new CategoryEditView();
         var dialogViewModel = new CategoryFormViewModel();
-        int currentCategoryId = clickedCategory.Id;
         // Existing values are loaded before binding so the edit form never appears blank.
-        await dialogViewModel.LoadCategoryDataAsync(currentCategoryId);
+        await dialogViewModel.LoadCategoryDataAsync(clickedCategory.Id);
         dialog.DataContext = dialogViewModel;
 
         if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)

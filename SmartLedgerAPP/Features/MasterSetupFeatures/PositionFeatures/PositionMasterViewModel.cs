@@ -94,9 +94,8 @@ public partial class PositionMasterViewModel : ViewModelBase, IRecipient<Refresh
         var dialog = new PositionEditView();
         var dialogViewModel = new PositionFormViewModel(); 
 
-        int userId = clickedPosition.Id;
         // Data is loaded before the dialog opens, so the form appears already filled in.
-        await dialogViewModel.LoadPositionDataAsync(userId);
+        await dialogViewModel.LoadPositionDataAsync(clickedPosition.Id);
 
         dialog.DataContext = dialogViewModel;
 

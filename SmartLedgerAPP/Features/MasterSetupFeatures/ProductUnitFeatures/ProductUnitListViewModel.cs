@@ -102,10 +102,9 @@ namespace SmartLedgerAPP.Features.MasterSetupFeatures.ProductUnitFeatures
             // 2. Create a fresh ViewModel specifically for this new dialog
             var dialogViewModel = new ProductUnitFormViewModel();
             // Load the unit data
-            int unitId = clickedUnit.Id;
             // The unit is loaded by id before the DataContext is set, so the dialog never shows a
             // blank form first.
-            await dialogViewModel.LoadUnitDataAsync(unitId);
+            await dialogViewModel.LoadUnitDataAsync(clickedUnit.Id);
             dialog.DataContext = dialogViewModel;
             // 3. Show it as a floating window
             if (Avalonia.Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)

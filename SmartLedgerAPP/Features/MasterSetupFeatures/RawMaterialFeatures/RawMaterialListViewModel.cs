@@ -121,10 +121,9 @@ public partial class RawMaterialListViewModel : ViewModelBase, IRecipient<Refres
         var dialog = new RawMaterialEditView();
 
         var dialogViewModel = new RawMaterialFormViewModel();
-        var materialId = clickedRawMaterial.Id;
         // Data is loaded before the DataContext is assigned, so the edit form never binds to an
         // empty model.
-        await dialogViewModel.LoadRawMaterialDataAsync(materialId);
+        await dialogViewModel.LoadRawMaterialDataAsync(clickedRawMaterial.Id);
         dialog.DataContext = dialogViewModel;
 
         if (Avalonia.Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)

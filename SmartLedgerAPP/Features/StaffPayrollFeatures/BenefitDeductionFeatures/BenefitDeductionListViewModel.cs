@@ -44,10 +44,9 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.BenefitDeductionFeatures
         {
             try
             {
-                string? keyword = pageSetting.SearchValue;
                 var response = await _apiService.StaffBenefitDeductionGetStaffSummaries(new StaffBenefitDeductionStaffSummaryListRequestModel
                 {
-                    SearchKeyword = keyword
+                    SearchKeyword = pageSetting.SearchValue
                 });
 
                 if (response is not null && response.IsSuccess && response.Data is not null)
@@ -118,13 +117,13 @@ namespace SmartLedgerAPP.Features.StaffPayrollFeatures.BenefitDeductionFeatures
                 // This clears any earlier error so a message shown afterwards belongs to this
                 // settle attempt.
                 ErrorMessage = string.Empty;
-                var r = await _apiService.StaffBenefitDeductionSettleStaff(new StaffBenefitDeductionSettleRequestModel
+                var result = await _apiService.StaffBenefitDeductionSettleStaff(new StaffBenefitDeductionSettleRequestModel
                 {
                     StaffId = staff.StaffId
                 });
-                if (!r.IsSuccess)
+                if (!result.IsSuccess)
                 {
-                    ErrorMessage = r.Message ?? "ရှင်းလင်းရန် မအောင်မြင်ပါ။";
+                    ErrorMessage = result.Message ?? "ရှင်းလင်းရန် မအောင်မြင်ပါ။";
                     return;
                 }
 
